@@ -21,13 +21,17 @@ public static class Program
 		string line;
 		while ((line = Console.ReadLine()) != null)
 		{
-			run(line.Trim().Split(' ', StringSplitOptions.RemoveEmptyEntries));
+			run(line);
 		}
 		PlayerPrefs.Save();
 	}
 
-	private static void run(string[] words)
+	/// <summary>
+	/// Runs one command line.
+	/// </summary>
+	public static void run(string line)
 	{
+		string[] words = line.Trim().Split(' ', StringSplitOptions.RemoveEmptyEntries);
 		if (words.Length == 0 || words[0].StartsWith("#"))
 		{
 			return;

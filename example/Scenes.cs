@@ -158,12 +158,16 @@ public static class Scenes
 		menu.exclamationMark = sprite("exclamation mark", t, new Vector3(2f, -10f, -2f));
 		menu.exclamationSprites = sprites("exclamation mark", 16);
 		menu.halo = sprite("halo", t, new Vector3(0f, -12f, 1f));
-		// Taps here work the menu and do not start a run.
+		// Taps on the buttons below the frame and along the top work the menu and do not start a run.
 		menu.noClickArea = make("no click area", t, new Vector3(0f, -16f, 0f));
 		menu.noClickArea.layer = NO_CLICK_LAYER;
-		BoxCollider2D area = menu.noClickArea.AddComponent<BoxCollider2D>();
-		area.size = new Vector2(23f, 14f);
-		area.isTrigger = true;
+		foreach (float top in new float[] { 0f, 30f })
+		{
+			BoxCollider2D area = menu.noClickArea.AddComponent<BoxCollider2D>();
+			area.size = new Vector2(23f, (top == 0f) ? 14f : 6f);
+			area.offset = new Vector2(0f, top);
+			area.isTrigger = true;
+		}
 		menu.noClickMask = 1 << NO_CLICK_LAYER;
 	}
 
