@@ -157,6 +157,7 @@ public static class Scenes
 		menu.unlockFlashSprites = sprites("unlock flash", 11);
 		menu.exclamationMark = sprite("exclamation mark", t, new Vector3(2f, -10f, -2f));
 		menu.exclamationSprites = sprites("exclamation mark", 16);
+		menu.exclamationMark.SetActive(false);
 		menu.halo = sprite("halo", t, new Vector3(0f, -12f, 1f));
 		// Taps on the buttons below the frame and along the top work the menu and do not start a run.
 		menu.noClickArea = make("no click area", t, new Vector3(0f, -16f, 0f));

@@ -1,0 +1,93 @@
+using System.Linq;
+using System.Reflection;
+using UnityEngine;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+/// <summary>
+/// Drives the game as the example program does: the same scenes, the same commands, the engine stand-in's frames.
+/// </summary>
+public static class Play
+{
+	public static GameController game
+	{
+		get { return GameController.instance; }
+	}
+
+	public static void load(string scene)
+	{
+		Engine.reset();
+		GameServices.Reset();
+		Engine.echo = false;
+		Scenes.register();
+		Engine.loadScene(scene);
+	}
+
+	public static void frames(int count)
+	{
+		for (int i = 0; i < count; i++)
+		{
+			Engine.frame();
+		}
+	}
+
+	public static void run(string command)
+	{
+		Program.run(command);
+	}
+
+	/// <summary>
+	/// Loads the game, skips the cut scene and taps and holds to let the character go.
+	/// </summary>
+	public static void startRun()
+	{
+		load("game");
+		frames(20);
+		run("tap 540 960");
+		frames(2);
+		run("hold 540 960");
+		frames(2);
+	}
+
+	public static bool logged(string line)
+	{
+		return Engine.log.Contains(line);
+	}
+
+	public static ChunkTemplate template(string name)
+	{
+		foreach (GameController.THEME_TEMPLATES t in game.chunkTemplates)
+		{
+			foreach (ChunkTemplate c in t.chunkTemplatesMiddle.Concat(t.chunkTemplatesSide))
+			{
+				if (c.name == name)
+				{
+					return c;
+				}
+			}
+		}
+		return name == game.chunkTemplateStart.name ? game.chunkTemplateStart : (name == game.chunkTemplateEndThemeMiddle.name ? game.chunkTemplateEndThemeMiddle : game.chunkTemplateEndThemeLeft);
+	}
+
+	/// <summary>
+	/// A chunk of the named template whose top is just below the falling character.
+	/// </summary>
+	public static Chunk chunkBelow(string name, bool hard = false)
+	{
+		return Chunk.create(template(name), game.character.transform.position.y - 2f, false, false, hard, 1f);
+	}
+
+	public static Rigidbody2D body
+	{
+		get { return game.character.GetComponent<Rigidbody2D>(); }
+	}
+
+	/// <summary>
+	/// Calls a private method of the game's own code.
+	/// </summary>
+	public static object call(object target, string method, params object[] arguments)
+	{
+		return target.GetType().GetMethod(method, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).Invoke(target, arguments);
+	}
+}
