@@ -71,11 +71,15 @@ public static class Play
 	}
 
 	/// <summary>
-	/// A chunk of the named template whose top is just below the falling character.
+	/// A chunk of the named template, away from the level's own chunks, with the character put just above its top.
 	/// </summary>
-	public static Chunk chunkBelow(string name, bool hard = false)
+	public static Chunk chunkBelow(string name, bool hard = false, bool flipped = false)
 	{
-		return Chunk.create(template(name), game.character.transform.position.y - 2f, false, false, hard, 1f);
+		float top = game.character.transform.position.y - 2f;
+		Chunk chunk = Chunk.create(template(name), top, flipped, false, hard, 1f);
+		chunk.transform.position = new Vector3(100f, top, 0f);
+		game.character.transform.position = new Vector3(100f, top + 1f, 0f);
+		return chunk;
 	}
 
 	public static Rigidbody2D body
