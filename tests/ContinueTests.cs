@@ -105,7 +105,8 @@ public class ContinueTests
 		Assert.True(popup.freeContinueUnavailable.activeSelf);
 		Play.run("press free continue");
 		Assert.True(Play.game.character.deadTimer > 0);
-		Assert.DoesNotContain("interstitial ad loaded", string.Join("\n", Engine.log));
+		Play.run("press continue close");
+		Assert.False(Play.logged("services: interstitial ad shown"));
 	}
 
 	[Fact]
