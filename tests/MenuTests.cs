@@ -139,3 +139,34 @@ public class MenuTests
 		Assert.True(Play.game.character.GetComponent<Rigidbody2D>().isKinematic);
 	}
 }
+
+public class SettingsTests
+{
+	[Fact]
+	public void GemsBestScoreAndLevelsAreSavedAndReadBack()
+	{
+		string path = System.IO.Path.GetTempFileName();
+		Play.load("game", path);
+		GlobalSettings settings = GlobalSettings.getSharedInstance();
+		settings.addOrSpendGems(40);
+		settings.setBestScore(9);
+		settings.setLevelUnlocked(2);
+		// A level's state never goes down.
+		settings.setLevelAvailable(2);
+		settings.setLevelAvailable(3);
+		PlayerPrefs.SetInt("selected level", 2);
+		PlayerPrefs.Save();
+
+		Play.load("game", path);
+		settings = GlobalSettings.getSharedInstance();
+		Assert.Equal(40, settings.totalGems);
+		Assert.Equal(9, settings.bestScore);
+		Assert.Equal(2, settings.selectedLevel);
+		Assert.True(settings.getLevelUnlocked(0) && settings.getLevelUnlocked(2));
+		Assert.True(settings.getLevelAvailable(3) && !settings.getLevelUnlocked(3));
+		Assert.False(settings.getLevelAvailable(1));
+		settings.unlockAll();
+		Assert.True(settings.getLevelUnlocked(1) && settings.getLevelUnlocked(3));
+		System.IO.File.Delete(path);
+	}
+}

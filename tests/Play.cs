@@ -15,9 +15,10 @@ public static class Play
 		get { return GameController.instance; }
 	}
 
-	public static void load(string scene)
+	public static void load(string scene, string prefsPath = null)
 	{
 		Engine.reset();
+		PlayerPrefs.path = prefsPath;
 		GameServices.Reset();
 		Engine.echo = false;
 		Scenes.register();
