@@ -15,8 +15,6 @@ namespace UnityEngine
 
 		public bool loop;
 
-		public bool isPlaying { get; private set; }
-
 		public void PlayOneShot(AudioClip oneShot, float volumeScale)
 		{
 			logPlay(oneShot, volumeScale);
@@ -24,13 +22,11 @@ namespace UnityEngine
 
 		public void Play()
 		{
-			isPlaying = true;
 			logPlay(clip, volume);
 		}
 
 		public void Stop()
 		{
-			isPlaying = false;
 		}
 
 		private static void logPlay(AudioClip played, float playedVolume)
