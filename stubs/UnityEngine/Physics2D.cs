@@ -164,6 +164,8 @@ namespace UnityEngine
 				}
 			}
 			List<Collider2D> active = Engine.colliders.FindAll(c => Engine.running(c) && c.enabled);
+			// Each collider's body, found once a step rather than once for every pair.
+			List<Rigidbody2D> activeBodies = active.ConvertAll(c => c.attachedRigidbody);
 			HashSet<(Collider2D, Collider2D)> now = new HashSet<(Collider2D, Collider2D)>();
 			for (int i = 0; i < active.Count; i++)
 			{
@@ -171,8 +173,8 @@ namespace UnityEngine
 				{
 					Collider2D a = active[i];
 					Collider2D b = active[j];
-					Rigidbody2D bodyA = a.attachedRigidbody;
-					Rigidbody2D bodyB = b.attachedRigidbody;
+					Rigidbody2D bodyA = activeBodies[i];
+					Rigidbody2D bodyB = activeBodies[j];
 					if ((bodyA == null && bodyB == null) || bodyA == bodyB || !overlap(a, b))
 					{
 						continue;
