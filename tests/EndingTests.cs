@@ -29,5 +29,10 @@ public class EndingTests
 		Assert.False(Play.game.cage.gameObject.activeSelf || Play.game.mainMenu.gameObject.activeSelf);
 		Assert.False(Play.body.isKinematic);
 		Assert.Same(Play.game.chunkTemplateEndThemeMiddle, Play.game.chunks[0].template);
+		// The character starts in the end piece below its funnel: falling through it is no second loop.
+		Play.frames(70);
+		Assert.True(Play.game.character.transform.position.y < Play.game.chunks[0].chunkYPos - 30f);
+		Assert.Equal(1, Play.game.totalLoops);
+		Assert.DoesNotContain("DREAM_WITHIN_A_DREAM", GameServices.unlockedAchievements);
 	}
 }
