@@ -210,8 +210,9 @@ public static class Scenes
 		gateScript.bodyRotateSprites = sprites("gate body turn", 24);
 		gc.gate_pref = prefab(gate);
 
+		// Wide enough that a character the jumppad's launch drifted off the centre line still meets it.
 		GameObject gateButton = sprite("gate button", null, Vector3.zero);
-		gateButton.AddComponent<BoxCollider2D>().size = new Vector2(2f, 1f);
+		gateButton.AddComponent<BoxCollider2D>().size = new Vector2(8f, 1f);
 		gateButton.AddComponent<GateButton>();
 		gc.gateButton_pref = prefab(gateButton);
 

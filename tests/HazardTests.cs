@@ -69,10 +69,13 @@ public class HazardTests
 			Jumppad pad = chunk.GetComponentInChildren<Jumppad>();
 			pad.transform.localRotation = Quaternion.Euler(new Vector3(0f, 0f, angles[i]));
 			Play.frames(1);
-			// The player comes at the pad from in front of it.
-			Play.game.character.transform.position = pad.transform.position + (Vector3)(directions[i] * 1.7f);
-			Play.body.velocity = directions[i] * -10f;
-			for (int f = 0; f < 5 && Play.game.character.noSpeedCapTimer == 0; f++)
+			// The player falls onto the upward pad from the chunk's top, as in play; it comes at the others from in front.
+			if (i > 0)
+			{
+				Play.game.character.transform.position = pad.transform.position + (Vector3)(directions[i] * 1.7f);
+				Play.body.velocity = directions[i] * -10f;
+			}
+			for (int f = 0; f < 120 && Play.game.character.noSpeedCapTimer == 0; f++)
 			{
 				Play.frames(1);
 			}
