@@ -55,12 +55,12 @@ public class Ending : MonoBehaviour
 		{
 			SoundManager.getInstance().playSound("printer2", 0.5f, false);
 		}
-		// Achievements are reported during the cutscene. GameController.instance must still be set
-		// here.
+		// Achievements are reported during the cutscene. The game's continues were saved in
+		// GlobalSettings before the scene switch.
 		if (this.timer == 400)
 		{
 			Achievements.report(Achievements.ACHIEVEMENTS.BACK_TO_WORK);
-			if (GameController.instance.usedContinues == 0)
+			if (GlobalSettings.getSharedInstance().usedContinuesBeforeEnding == 0)
 			{
 				Achievements.report(Achievements.ACHIEVEMENTS.DEEP_DREAM);
 			}

@@ -26,8 +26,8 @@ public class FpsCounter : MonoBehaviour
 		// Font height is 1/40 of the screen, e.g. 48 px on a 1920-pixel-tall screen.
 		gUIStyle.fontSize = height * 2 / 80;
 		gUIStyle.normal.textColor = new Color(1f, 1f, 1f, 1f);
-		float num = Time.deltaTime * 1000f;
-		float num2 = 1f / Time.deltaTime;
+		float num = this.deltaTime * 1000f;
+		float num2 = 1f / this.deltaTime;
 		string text = string.Concat((int)num2) + " fps";
 		GUI.Label(position, text, gUIStyle);
 	}

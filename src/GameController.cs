@@ -1110,7 +1110,7 @@ public class GameController : MonoBehaviour
 	void OnApplicationPause(bool pauseStatus)
 	{
 		// The pause menu opens when the app is paused, unless a blocking state is already active.
-		if (character.deadTimer == 0 && !(Transition.getSharedInstance().isPlaying()) && !(storePopup.gameObject.activeInHierarchy) && !(mainMenu.gameObject.activeInHierarchy) && !(pauseMenu.isOpen()))
+		if (pauseStatus && character.deadTimer == 0 && !(Transition.getSharedInstance().isPlaying()) && !(storePopup.gameObject.activeInHierarchy) && !(mainMenu.gameObject.activeInHierarchy) && !(pauseMenu.isOpen()))
 		{
 			pauseMenu.open();
 		}

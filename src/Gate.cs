@@ -131,7 +131,7 @@ public class Gate : MonoBehaviour
 	public void open()
 	{
 		// Calling this again while the sequence is running has no effect.
-		if (deactivateTimer == 0)
+		if (deactivateTimer == 0 && pauseTimer == 0 && rotateTimer == 0)
 		{
 			deactivateTimer = 1;
 		}

@@ -262,9 +262,9 @@ public class MainMenu : MonoBehaviour
 		{
 			this.haloTimer++;
 			float num3;
-			// Triangle wave over 30 ticks: 0 rising to about 1.27, then falling to 0. It is then
-			// remapped to alpha 0.47..1.14.
-			if (this.haloTimer < 20)
+			// Triangle wave over 30 ticks: 0 rising to 1, then falling to 0. It is then
+			// remapped to alpha 0.47..1.
+			if (this.haloTimer < 15)
 			{
 				num3 = (float)this.haloTimer / 15f;
 			}

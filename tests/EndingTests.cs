@@ -13,7 +13,8 @@ public class EndingTests
 		Ending ending = GameObject.Find("ending").GetComponent<Ending>();
 		Play.frames(401);
 		Assert.Contains("BACK_TO_WORK", GameServices.unlockedAchievements);
-		Assert.Contains("DEEP_DREAM", GameServices.unlockedAchievements);
+		// One continue was used before the ending: no DEEP_DREAM, whatever the old game scene's controller still holds.
+		Assert.DoesNotContain("DEEP_DREAM", GameServices.unlockedAchievements);
 		// A tap only skips once the end card shows.
 		Play.run("tap 540 960");
 		Assert.Equal("ending", Engine.scene);

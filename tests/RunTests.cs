@@ -128,8 +128,8 @@ public class RunTests
 	public void TheFpsLabelShowsWhilePlayingAndHidesWhileDead()
 	{
 		Play.startRun();
-		Play.frames(1);
-		Assert.Equal("59 fps", GUI.lastLabel);
+		Play.frames(60);
+		Assert.Equal("60 fps", GUI.lastLabel);
 		Play.game.character.die();
 		GUI.Label(new Rect(), "cleared", new GUIStyle());
 		Play.frames(2);
