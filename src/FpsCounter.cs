@@ -20,15 +20,14 @@ public class FpsCounter : MonoBehaviour
 		}
 		int width = Screen.width;
 		int height = Screen.height;
-		GUIStyle gUIStyle = new GUIStyle();
-		Rect position = new Rect(250f, 0f, (float)width, (float)(height * 2 / 100));
-		gUIStyle.alignment = TextAnchor.UpperLeft;
+		GUIStyle style = new GUIStyle();
+		Rect position = new Rect(250f, 0f, width, height * 2 / 100);
+		style.alignment = TextAnchor.UpperLeft;
 		// Font height is 1/40 of the screen, e.g. 48 px on a 1920-pixel-tall screen.
-		gUIStyle.fontSize = height * 2 / 80;
-		gUIStyle.normal.textColor = new Color(1f, 1f, 1f, 1f);
-		float num = this.deltaTime * 1000f;
-		float num2 = 1f / this.deltaTime;
-		string text = string.Concat((int)num2) + " fps";
-		GUI.Label(position, text, gUIStyle);
+		style.fontSize = height * 2 / 80;
+		style.normal.textColor = new Color(1f, 1f, 1f, 1f);
+		float fps = 1f / this.deltaTime;
+		string text = (int)fps + " fps";
+		GUI.Label(position, text, style);
 	}
 }
