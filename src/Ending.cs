@@ -33,9 +33,8 @@ public class Ending : MonoBehaviour
 				SoundManager.getInstance().playSound("telephone", 0.7f, false);
 			}
 		}
-		int num = 0;
-		// num is 0, so the keyboard plays every 48 ticks.
-		if (this.timer % (48 - num * 8) == 0)
+		// The keyboard plays every 48 ticks.
+		if (this.timer % 48 == 0)
 		{
 			SoundManager.getInstance().playSound("keyboard", 0.5f, false);
 		}
@@ -74,13 +73,13 @@ public class Ending : MonoBehaviour
 		}
 		if (this.timer > 600)
 		{
-			float num2 = 8f;
+			float targetX = 8f;
 			// The question mark eases a third of the way toward x = 8 each tick. theEnd follows
 			// with the same offset once x is under 9.
-			this.questionMark.transform.position += new Vector3((num2 - this.questionMark.transform.position.x) / 3f, 0f, 0f);
+			this.questionMark.transform.position += new Vector3((targetX - this.questionMark.transform.position.x) / 3f, 0f, 0f);
 			if (this.questionMark.transform.position.x < 9f)
 			{
-				this.theEnd.transform.position += new Vector3((num2 - this.questionMark.transform.position.x) / 3f, 0f, 0f);
+				this.theEnd.transform.position += new Vector3((targetX - this.questionMark.transform.position.x) / 3f, 0f, 0f);
 			}
 		}
 		if (this.timer == 800)
