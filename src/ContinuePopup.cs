@@ -51,8 +51,8 @@ public class ContinuePopup : PopupWindow
 	{
 		base.open(_overlay);
 		// Clamps the index to the last entry, e.g. 7 used continues still gives costs[4].
-		int num = (GameController.instance.usedContinues <= this.costs.Length - 1) ? GameController.instance.usedContinues : (this.costs.Length - 1);
-		this.currentCost = this.costs[num];
+		int costIndex = (GameController.instance.usedContinues <= this.costs.Length - 1) ? GameController.instance.usedContinues : (this.costs.Length - 1);
+		this.currentCost = this.costs[costIndex];
 		this.cost.setStringValue(this.currentCost.ToString());
 		// The best score is saved here because closing this popup ends the run.
 		if (GameController.instance.score > GlobalSettings.getSharedInstance().bestScore)
@@ -72,9 +72,9 @@ public class ContinuePopup : PopupWindow
 		}
 		else
 		{
-			bool flag = GameServices.IsVideoAdAvailable() && !this.hasWatchedAd;
-			this.adUnavailable.SetActive(!flag);
-			this.watchButton.setClickable(flag);
+			bool canWatchAd = GameServices.IsVideoAdAvailable() && !this.hasWatchedAd;
+			this.adUnavailable.SetActive(!canWatchAd);
+			this.watchButton.setClickable(canWatchAd);
 			this.freeContinueButton.setActive(false);
 			this.freeContinueUnavailable.SetActive(false);
 		}

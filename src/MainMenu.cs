@@ -77,7 +77,7 @@ public class MainMenu : MonoBehaviour
 	/// <summary>
 	/// Current frame index into centerFrameSprites, kept within 0..6.
 	/// </summary>
-	private int f;
+	private int centerFrameIndex;
 
 	private bool hasInitialised;
 
@@ -159,17 +159,17 @@ public class MainMenu : MonoBehaviour
 			this.googleButton.transform.position += new Vector3(0f, 2f, 0f);
 			// Score target is 4.5 below the camera top. It drops 3 more when gems or text width
 			// would crowd it.
-			float num = Camera.main.orthographicSize - 4.5f;
+			float scoreTargetY = Camera.main.orthographicSize - 4.5f;
 			if (GlobalSettings.getSharedInstance().totalGems >= 1000 || GameController.instance.gemText.getTotalSize() + GameController.instance.scoreText.getTotalSize() > 12f)
 			{
-				num -= 3f;
+				scoreTargetY -= 3f;
 			}
 			// Moves a quarter of the remaining distance each tick. Within 0.1 it snaps and the
 			// whole menu deactivates.
-			GameController.instance.scoreContainer.transform.localPosition += new Vector3(0f, (num - GameController.instance.scoreContainer.transform.localPosition.y) / 4f, 0f);
-			if (Mathf.Abs(num - GameController.instance.scoreContainer.transform.localPosition.y) < 0.1f)
+			GameController.instance.scoreContainer.transform.localPosition += new Vector3(0f, (scoreTargetY - GameController.instance.scoreContainer.transform.localPosition.y) / 4f, 0f);
+			if (Mathf.Abs(scoreTargetY - GameController.instance.scoreContainer.transform.localPosition.y) < 0.1f)
 			{
-				GameController.instance.scoreContainer.transform.localPosition = new Vector3(0f, num, 4.5f);
+				GameController.instance.scoreContainer.transform.localPosition = new Vector3(0f, scoreTargetY, 4.5f);
 				if (this.lockParticle1 != null)
 				{
 					Particles.getSharedInstance().removeParticle(this.lockParticle1);
@@ -185,8 +185,8 @@ public class MainMenu : MonoBehaviour
 		else
 		{
 			// 12 finger frames, 5 ticks each, over a 60-tick cycle.
-			int num2 = this.fingerAnimTimer / 5 % 12;
-			this.finger.GetComponent<SpriteRenderer>().sprite = this.fingerSprites[num2];
+			int fingerFrame = this.fingerAnimTimer / 5 % 12;
+			this.finger.GetComponent<SpriteRenderer>().sprite = this.fingerSprites[fingerFrame];
 			this.fingerAnimTimer++;
 			if (this.fingerAnimTimer == 1)
 			{
@@ -217,21 +217,21 @@ public class MainMenu : MonoBehaviour
 			// otherwise.
 			if (this.fingerAnimTimer >= 24)
 			{
-				this.f++;
-				if (this.f > 6)
+				this.centerFrameIndex++;
+				if (this.centerFrameIndex > 6)
 				{
-					this.f = 6;
+					this.centerFrameIndex = 6;
 				}
 			}
 			else
 			{
-				this.f--;
-				if (this.f < 0)
+				this.centerFrameIndex--;
+				if (this.centerFrameIndex < 0)
 				{
-					this.f = 0;
+					this.centerFrameIndex = 0;
 				}
 			}
-			this.centerFrame.GetComponent<SpriteRenderer>().sprite = this.centerFrameSprites[this.f];
+			this.centerFrame.GetComponent<SpriteRenderer>().sprite = this.centerFrameSprites[this.centerFrameIndex];
 		}
 		if (this.unlockTimer > 0)
 		{
@@ -261,24 +261,24 @@ public class MainMenu : MonoBehaviour
 		if (this.halo.activeInHierarchy)
 		{
 			this.haloTimer++;
-			float num3;
+			float haloAlpha;
 			// Triangle wave over 30 ticks: 0 rising to 1, then falling to 0. It is then
 			// remapped to alpha 0.47..1.
 			if (this.haloTimer < 15)
 			{
-				num3 = (float)this.haloTimer / 15f;
+				haloAlpha = this.haloTimer / 15f;
 			}
 			else
 			{
-				num3 = 2f - (float)this.haloTimer / 15f;
+				haloAlpha = 2f - this.haloTimer / 15f;
 			}
 			if (this.haloTimer == 30)
 			{
 				this.haloTimer = 0;
 			}
-			num3 += 0.9f;
-			num3 *= 0.5263158f;
-			this.halo.GetComponent<SpriteRenderer>().color = new Color(1f, 1f, 1f, num3);
+			haloAlpha += 0.9f;
+			haloAlpha *= 0.5263158f;
+			this.halo.GetComponent<SpriteRenderer>().color = new Color(1f, 1f, 1f, haloAlpha);
 		}
 	}
 
@@ -288,11 +288,11 @@ public class MainMenu : MonoBehaviour
 	/// </summary>
 	public void updateLevelSelect()
 	{
-		bool activeInHierarchy = this.exclamationMark.activeInHierarchy;
+		bool wasExclamationMarkActive = this.exclamationMark.activeInHierarchy;
 		this.exclamationMark.SetActive(false);
-		int @int = PlayerPrefs.GetInt("has seen price " + this.selectedLevel);
+		int hasSeenPrice = PlayerPrefs.GetInt("has seen price " + this.selectedLevel);
 		// Level 0 never shows the exclamation mark.
-		bool flag = this.selectedLevel > 0 && @int == 0;
+		bool showExclamationMark = this.selectedLevel > 0 && hasSeenPrice == 0;
 		if (GlobalSettings.getSharedInstance().getLevelAvailable(this.selectedLevel))
 		{
 			this.levelSelectButton.spriteUp = this.availableLevelSprites[this.selectedLevel];
@@ -302,7 +302,7 @@ public class MainMenu : MonoBehaviour
 			{
 				this.lock_go.SetActive(true);
 				this.levelSelectButton.setClickable(true);
-				if (flag)
+				if (showExclamationMark)
 				{
 					this.exclamationMark.SetActive(true);
 				}
@@ -322,7 +322,7 @@ public class MainMenu : MonoBehaviour
 			this.levelSelectButton.setClickable(false);
 		}
 		// The sound plays only when the mark newly appears, not on every refresh.
-		if (this.exclamationMark.activeInHierarchy && !activeInHierarchy)
+		if (this.exclamationMark.activeInHierarchy && !wasExclamationMarkActive)
 		{
 			SoundManager.getInstance().playSound("new level", 1f, false);
 		}
