@@ -199,8 +199,6 @@ public class GameController : MonoBehaviour
 
 		Time.timeScale = 1f;
 
-		float t0 = Time.realtimeSinceStartup;
-
 		Camera.main.transform.position = new Vector3(43f, 0, Camera.main.transform.position.z);
 
 		// Both lists for every theme must exist before ChunkTemplate.create runs, since the list
@@ -368,9 +366,6 @@ public class GameController : MonoBehaviour
 			ChunkTemplate.create("ch_t4_LR_chests_quick", ChunkTemplate.JUNCTION.LEFT, ChunkTemplate.JUNCTION.RIGHT, 3, false, 1);
 		}
 
-
-		float t1 = Time.realtimeSinceStartup;
-		float t = t1 - t0;
 
 		theme = GlobalSettings.getSharedInstance().selectedLevel;
 
@@ -758,10 +753,10 @@ public class GameController : MonoBehaviour
 
 		// A chunk whose bottom exits in the middle needs a middle-entry successor from the middle
 		// list; any other exit draws from the side list.
-		bool nextTopExitIsLeft = previous.template.bottomJunction == ChunkTemplate.JUNCTION.MIDDLE;
+		bool nextTopIsMiddle = previous.template.bottomJunction == ChunkTemplate.JUNCTION.MIDDLE;
 
 		// NEXT CHUNK TEMPLATE
-		if (nextTopExitIsLeft)
+		if (nextTopIsMiddle)
 		{
 			// Once the chunk budget for the theme is used up, the theme-end piece is inserted and
 			// the next theme is queued, wrapping from the fourth theme back to the first.
@@ -1132,16 +1127,16 @@ public class GameController : MonoBehaviour
 
 			if (cutSceneTimer == 76)
 			{
-				int paintSound = Random.Range(0, 3);
-				if (paintSound == 0)
+				int painSound = Random.Range(0, 3);
+				if (painSound == 0)
 				{
 					SoundManager.instance.playVoice("pain 1", 0.9f, 30);
 				}
-				if (paintSound == 1)
+				if (painSound == 1)
 				{
 					SoundManager.instance.playVoice("pain 2", 0.9f, 30);
 				}
-				if (paintSound == 2)
+				if (painSound == 2)
 				{
 					SoundManager.instance.playVoice("pain 3", 0.7f, 30);
 				}

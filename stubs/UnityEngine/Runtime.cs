@@ -2,7 +2,6 @@
 // resources and scene loading. The host (Engine.cs) sets what the engine would set.
 using System;
 using System.Collections.Generic;
-using System.Diagnostics;
 using System.Globalization;
 using System.IO;
 
@@ -10,8 +9,6 @@ namespace UnityEngine
 {
 	public static class Time
 	{
-		private static readonly Stopwatch clock = Stopwatch.StartNew();
-
 		public static float timeScale = 1f;
 
 		public static float deltaTime { get; internal set; }
@@ -19,11 +16,6 @@ namespace UnityEngine
 		public static float fixedDeltaTime { get; internal set; }
 
 		public static int frameCount { get; internal set; }
-
-		public static float realtimeSinceStartup
-		{
-			get { return (float)clock.Elapsed.TotalSeconds; }
-		}
 	}
 
 	public enum KeyCode
